@@ -41,6 +41,7 @@ public class AudioManager : MonoBehaviour
         Step_Road1 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Road_Type_1");
         Step_Road2 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Road_Type_2");
         Step_Road3 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Road_Type_3");
+        stepRoadArray = new[] { Step_Road0, Step_Road1, Step_Road2, Step_Road3 };
     }
 
     #region 音频部分的挂载
@@ -150,10 +151,8 @@ public class AudioManager : MonoBehaviour
     //获得道具音效
     public static void GetSpellAudio()
     {
-        // This uses healSource, not getSpedllSource, so a pickup sound and a heal sound interrupt
-        // each other.
-        _audioManager.healSource.clip = _audioManager._GetSpellClip;
-        _audioManager.healSource.Play();
+        _audioManager.getSpedllSource.clip = _audioManager._GetSpellClip;
+        _audioManager.getSpedllSource.Play();
     }
 
     //AOE方法
@@ -185,7 +184,7 @@ public class AudioManager : MonoBehaviour
     public void PlayFootStep_Road()
     {
         // Random.Range with int arguments excludes the upper bound, so the index is 0 to 3 for a
-        // four-element array. Empty slots are null, and then the source plays nothing.
+        // four-element array.
         StepSEAS_Road.clip = stepRoadArray[Random.Range(0, stepRoadArray.Length)];
         StepSEAS_Road.Play();
     }

@@ -1,3 +1,4 @@
+using DefaultNamespace;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -187,13 +187,12 @@ namespace DefaultNamespace
         }
 
         /// <summary>
-        /// Uses &lt;= so that when the list is exactly at the limit, one more chant can still
-        /// begin.
+        /// A new chant can begin only while the list is below the limit, so it never holds more.
         /// </summary>
         public bool IfCanGetNewSpell()
         {
-            Debug.Log(PlayerCollectedSpellList.Count <= _currentPlayerSpellLimit);
-            return PlayerCollectedSpellList.Count <= _currentPlayerSpellLimit;
+            Debug.Log(PlayerCollectedSpellList.Count < _currentPlayerSpellLimit);
+            return PlayerCollectedSpellList.Count < _currentPlayerSpellLimit;
         }
         /// <summary>
         /// Moves the front spell to the back. For example, the queue [A, B, C] becomes [B, C, A],

@@ -1,0 +1,6 @@
+//对话面板中的一句话
+public class DialogueInfoInGame
+{
+    public string Name;
+    public string Content;
+}

@@ -1,0 +1,8 @@
+public enum LongDistanceEnemyState
+{
+    Idle,
+    Chasing,
+    Attacking,
+    HangUp,
+    Waiting
+}

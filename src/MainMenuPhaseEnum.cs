@@ -1,0 +1,5 @@
+public enum MainMenuPhaseEnum
+{
+    Phase1_BeforeTutorial,
+    Phase2_AfterTutorial
+}

@@ -1,0 +1,8 @@
+public enum NormalEnemyState
+{
+    Idle,
+    Chasing,
+    Attacking,
+    Waiting,
+    HangUp
+}

@@ -1,0 +1,8 @@
+public enum OverlayUIPanelEnum
+{
+    PlayerHPPanel,
+    PlayerSpellSlotsPanel,
+    TipPanel,
+    InGameDialoguePanel,
+    DirectionPanel
+}

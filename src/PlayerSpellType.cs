@@ -1,0 +1,11 @@
+public enum PlayerSpellType
+{
+    Null,
+    TrueShoot,
+    SmallTrueShoot,
+    NormalTrueShoot,
+    StrongTrueShoot,
+    RangeHeal,
+    Hallelujah,
+    AoeAttack
+}
