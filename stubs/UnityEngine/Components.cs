@@ -106,12 +106,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
-            if (isPlaying) Console.WriteLine("[sound] " + clip.name);
+            if (clip != null) Console.WriteLine("[sound] " + clip.name);
         }
     }
 

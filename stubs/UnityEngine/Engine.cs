@@ -232,10 +232,19 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string name, float delay) =>
             Routines.Add(new Routine { Owner = owner, InvokeName = name, ResumeAt = Time.Now + delay, StartFrame = Time.frameCount });
 
-        // Runs a coroutine to its next yield; false when it has ended.
+        // Runs a coroutine to its next yield; false when it has ended (or thrown, which is logged).
         private static bool Advance(Routine routine)
         {
-            if (!routine.Body.MoveNext()) return false;
+            try
+            {
+                if (!routine.Body.MoveNext()) return false;
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                return false;
+            }
+
             routine.ResumeAt = Time.Now + (routine.Body.Current is WaitForSeconds wait ? wait.Seconds : 0);
             return true;
         }
