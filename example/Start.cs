@@ -29,6 +29,7 @@ public static class Start
     public static void Begin()
     {
         Engine.Reset();
+        Asr.NextResult = null;
         Scenes.Register();
         SceneManager.LoadScene("MainMenu");
         Engine.Step();

@@ -49,7 +49,12 @@ namespace UnityEngine
         /// <summary>Forgets every object, asset, scene and input: a fresh engine.</summary>
         public static void Reset()
         {
-            foreach (var go in Scene) go.Destroyed = true;
+            foreach (var go in Scene)
+            {
+                go.Destroyed = true;
+                foreach (var component in go.Components) component.Destroyed = true;
+            }
+
             Scene.Clear();
             ToDestroy.Clear();
             Routines.Clear();
