@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezePosition = 3
     }
 
@@ -36,7 +35,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
     }
 
     public class Camera : Behaviour

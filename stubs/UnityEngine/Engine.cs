@@ -185,8 +185,8 @@ namespace UnityEngine
                     }
                     else
                     {
-                        SendToObject(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                        SendToObject(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                        SendToObject(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+                        SendToObject(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
                     }
                 }
             }
@@ -202,7 +202,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message by name through reflection, private ones too; an exception is logged, as Unity does.</summary>
-        public static void Send(MonoBehaviour target, string message, params object[] arguments)
+        internal static void Send(MonoBehaviour target, string message, params object[] arguments)
         {
             var key = (target.GetType(), message, arguments.Length);
             if (!Methods.TryGetValue(key, out var method))
@@ -359,7 +359,6 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; private set; }
-        public static float time => (float)Now;
         public static float realtimeSinceStartup => (float)_realTime;
         public static int frameCount { get; private set; }
 

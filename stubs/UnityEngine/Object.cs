@@ -114,7 +114,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get; private set; }
         public Transform transform => gameObject.transform;
-        public string tag => gameObject.tag;
 
         public override string name
         {
