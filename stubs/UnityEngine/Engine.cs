@@ -31,7 +31,7 @@ namespace UnityEngine
         internal static string PendingScene;
 
         /// <summary>True while a scene is being built: Awake waits until the scene is complete.</summary>
-        public static bool Building { get; private set; }
+        internal static bool Building { get; private set; }
 
         public static IEnumerable<GameObject> Roots => Scene.Where(go => go.transform.parent is null && !go.Destroyed).ToList();
         internal static IEnumerable<GameObject> ActiveObjects => Scene.Where(go => !go.Destroyed && go.activeInHierarchy);
