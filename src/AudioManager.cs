@@ -42,6 +42,11 @@ public class AudioManager : MonoBehaviour
         Step_Road2 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Road_Type_2");
         Step_Road3 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Road_Type_3");
         stepRoadArray = new[] { Step_Road0, Step_Road1, Step_Road2, Step_Road3 };
+        Step_Type0 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Type_0");
+        Step_Type1 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Type_1");
+        Step_Type2 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Type_2");
+        Step_Type3 = Resources.Load<AudioClip>("Audio/SE/FootStep/Step_Type_3");
+        stepTypeArray = new[] { Step_Type0, Step_Type1, Step_Type2, Step_Type3 };
     }
 
     #region 音频部分的挂载
@@ -168,10 +173,9 @@ public class AudioManager : MonoBehaviour
 
     public void SetBGM(string nameInFolder, float volume = 1.0f)
     {
-        // Only the clip and volume are set here; the music does not start until something calls
-        // Play on this source.
         _BGMAS.clip = Resources.Load<AudioClip>("Audio/BGM/" + nameInFolder);
         _BGMAS.volume = volume;
+        _BGMAS.Play();
     }
 
 

@@ -27,9 +27,9 @@ public class AudioRecognition : MonoBehaviour
 
     void Start()
     {
-        if (_microphoneDevice == null)
+        if (_microphoneDevice == null && Microphone.devices.Length > 0)
         {
-            // This throws if no microphone is connected, because the devices array is empty.
+            // With no microphone connected the devices array is empty and the device stays null.
             _microphoneDevice = Microphone.devices[0];
         }
 
@@ -57,7 +57,7 @@ public class AudioRecognition : MonoBehaviour
             Debug.Log("录制开始了");
             // The recording is at most 10 seconds at 16 kHz without looping, so the sample
             // position stops at 160000 when the user holds the button longer.
-            _audioInputClipRecord = Microphone.Start(null, false, 10, 16000);
+            _audioInputClipRecord = Microphone.Start(_microphoneDevice, false, 10, 16000);
 
             return true;
         }
@@ -203,9 +203,10 @@ public class AudioRecognition : MonoBehaviour
         float volume = 0;
         var data = new float[_recordAudioClipLength];
         // Start of the recorded span within the clip. For example, a length of 16000 with the
-        // position still at 16000 gives 1. A negative value means nothing usable was recorded.
-        int headPos = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength + 1;
-        if (headPos < 0)
+        // position still at 16000 gives 0. A negative value or an empty take means nothing usable
+        // was recorded.
+        int headPos = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength;
+        if (headPos < 0 || _recordAudioClipLength == 0)
         {
             Debug.Log("没录上");
             return 0;
@@ -216,8 +217,7 @@ public class AudioRecognition : MonoBehaviour
         for (int i = 0; i < _recordAudioClipLength; ++i)
         {
             // Only the positive half of the waveform is summed. Dividing by all samples gives a
-            // loudness-like value of about 0 to 49.5 after the ×99 scaling. A length of 0 divides
-            // by zero.
+            // loudness-like value of about 0 to 49.5 after the ×99 scaling.
             if (data[i] >= 0)
             {
                 volume += data[i];

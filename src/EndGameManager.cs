@@ -82,11 +82,10 @@ public class EndGameManager : MonoBehaviour
             if (_recording && Input.GetKeyUp(KeyCode.Space))
             {
                 _tryEndRecord = true;
+                _timeSincePreviousInput = _currentTime;
             }
 
-            // Recording keeps running for 0.5 s after the key is released. The timer counts from
-            // when recording started, so a take shorter than 0.5 s still waits out the rest of
-            // that time.
+            // Recording keeps running for 0.5 s after the key is released.
             if (_tryEndRecord && _currentTime - _timeSincePreviousInput > VoiceRecord_EndRecordDelay)
             {
                 // Recognition finishes asynchronously. The volume is stored now, before the event

@@ -10,12 +10,12 @@ public class EndGameRec : MonoBehaviour
     public bool RecognitionTaskFree = true;
     
     /// <summary>
-    /// Microphone.devices[0] throws if no microphone is present. The null check on
-    /// _microphoneDevice only skips this assignment when the device was already set.
+    /// With no microphone present the device stays null, and StartVoiceInput reports it. The null
+    /// check on _microphoneDevice only skips this assignment when the device was already set.
     /// </summary>
     void Start()
     {
-        if (_microphoneDevice == null)
+        if (_microphoneDevice == null && Microphone.devices.Length > 0)
         {
             _microphoneDevice = Microphone.devices[0];
         }
@@ -49,7 +49,7 @@ public class EndGameRec : MonoBehaviour
             }
             Debug.Log("录制开始了");
             //AudioClip型，10s时长，16000样本/s
-            _audioInputClipRecord = Microphone.Start(null, false, 10, 16000);
+            _audioInputClipRecord = Microphone.Start(_microphoneDevice, false, 10, 16000);
             return true; //TryStartRecord.
         }
         else
@@ -124,9 +124,9 @@ public class EndGameRec : MonoBehaviour
     {
         float totalVolume = 0;
         float[] waveData = new float[_recordAudioClipLength]; // 获取该类型的音频样本内部数据
-        // Equals 1 when GetPosition still returns the same value, so reading starts at sample 1.
-        int startPosition = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength + 1;
-        if (startPosition < 0)
+        // Equals 0 when GetPosition still returns the same value, so reading starts at sample 0.
+        int startPosition = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength;
+        if (startPosition < 0 || _recordAudioClipLength == 0)
         {
             Debug.Log("没录上");
             return 0;

@@ -39,8 +39,8 @@ public class GameManager : MonoBehaviour
 
     private void Awake()
     {
-        // A duplicate GameObject is destroyed, but the rest of Awake still runs for it and
-        // replaces TimedTaskManagerInstance, which is static.
+        // A duplicate GameObject is destroyed and leaves the static TimedTaskManagerInstance as
+        // it is.
         if (Instance == null)
         {
             Instance = this;
@@ -48,6 +48,7 @@ public class GameManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         AudioRecognitionReference = GetComponentInChildren<AudioRecognition>();

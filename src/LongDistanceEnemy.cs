@@ -58,8 +58,9 @@ public class LongDistanceEnemy : EnemyBase
         if (_hangupCheckTaskID != -1)
         {
             // Cancels the pending HangUp check so its callback does not run on a disabled or
-            // destroyed enemy.
+            // destroyed enemy; a HangUp still running when re-enabled queues a new one.
             GameManager.TimedTaskManagerInstance.RemoveSecondBasedTimeTask(_hangupCheckTaskID);
+            _hangupCheckTaskID = -1;
         }
     }
 
@@ -169,9 +170,12 @@ public class LongDistanceEnemy : EnemyBase
                 break;
             case LongDistanceEnemyState.HangUp:
                 _timeInvervalAfterLastFire += Time.deltaTime;
-                // Runs every frame during HangUp, so a new timed task is queued each frame and
-                // only the latest ID is kept. Any of them finishing ends HangUp, roughly 0.633 s
+                // One check is queued on the first HangUp frame; it ends HangUp roughly 0.633 s
                 // after firing.
+                if (_hangupCheckTaskID != -1)
+                {
+                    break;
+                }
                 _hangupCheckTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
                     (ar0) =>
                     {
@@ -246,11 +250,10 @@ public class LongDistanceEnemy : EnemyBase
         }
     }
     
-    private void OnColliderStay2D(Collider other)
+    private void OnCollisionStay2D(Collision2D other)
     {
-        if (other.CompareTag(playerTagStr))
+        if (other.collider.CompareTag(playerTagStr))
         {
-            // Takes a 3D Collider and is not a Unity message name, so Unity never calls it.
             GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition; 
         }
         Debug.Log("locked");

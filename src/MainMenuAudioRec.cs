@@ -24,9 +24,9 @@ public class MainMenuAudioRec : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        if (_microphoneDevice == null)
+        if (_microphoneDevice == null && Microphone.devices.Length > 0)
         {
-            // Reads index 0 of the device list, which throws if no microphone is present.
+            // Reads index 0 of the device list; with no microphone present the device stays null.
             _microphoneDevice = Microphone.devices[0];
         }
 
@@ -52,9 +52,9 @@ public class MainMenuAudioRec : MonoBehaviour
             }
 
             Debug.Log("录制开始了");
-            // A null device means the default microphone. The clip does not loop, and its 10 s
-            // buffer at 16000 Hz holds at most 160000 samples.
-            _audioInputClipRecord = Microphone.Start(null, false, 10, 16000);
+            // The clip does not loop, and its 10 s buffer at 16000 Hz holds at most 160000
+            // samples.
+            _audioInputClipRecord = Microphone.Start(_microphoneDevice, false, 10, 16000);
             return true;
         }
 
@@ -156,10 +156,10 @@ public class MainMenuAudioRec : MonoBehaviour
     {
         float recordVolumeInfo = 0;
         float[] audioFrequency = new float[_recordAudioClipLength];
-        // The start offset is the current position minus the length plus 1. A negative offset
-        // means nothing was captured, and the method returns 0.
-        int i = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength + 1;
-        if (i < 0)
+        // The start offset is the current position minus the length. A negative offset or an
+        // empty take means nothing was captured, and the method returns 0.
+        int i = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength;
+        if (i < 0 || _recordAudioClipLength == 0)
         {
             Debug.Log("没录上");
             return 0;

@@ -54,16 +54,16 @@ public class MainMenuUI : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // RecTime counts successful recognitions. It also indexes the three volume slots, so it
-        // must stay below 3 whenever a recording ends.
+        // RecTime counts the short chants recognized, each once. It also indexes the three volume
+        // slots, so it must stay below 3 whenever a recording ends.
         MainMenuManager.Instance.RecInput_哈_EventInstance.AddListener(() =>
         {
-            RecTime++;
+            if (!_ha_Finished) RecTime++;
             Action_Finish_HA_Input();
         });
         MainMenuManager.Instance.RecInput_嘿喽_EventInstance.AddListener(() =>
         {
-            RecTime++;
+            if (!_halo_Finished) RecTime++;
             Action_Finish_HALO_Input();
         });
         _mainMenuAnimator = GetComponent<Animator>();
@@ -111,6 +111,7 @@ public class MainMenuUI : MonoBehaviour
         tutorialGO.SetActive(false);
         _animationHolderGO.SetActive(true);
         DialogueInMainMenuList.Clear();
+        _currentDialogueIndex = 0;
         _currentMainMenuPhase = MainMenuPhaseEnum.Phase2_AfterTutorial;
         DialogueInMainMenuList.Add(new DialogueInMainMenu { Name = "修女", Content = "请多加小心。" });
         _dialogeGO.SetActive(true);
@@ -178,7 +179,7 @@ public class MainMenuUI : MonoBehaviour
     public void Button_TitleStartGame()
     {
         _audioSource.volume = 0.075f;
-        _IsReadyForStartGame = true;
+        _IsReadyForStartGame = false;
         _titleGameObject.SetActive(false);
         _animationHolderGO.SetActive(true);
         DialogueInMainMenuList.Clear();

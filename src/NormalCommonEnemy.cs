@@ -213,9 +213,9 @@ public class NormalCommonEnemy : EnemyBase
         }
     }
     
-    private void OnColliderStay2D(Collider other)
+    private void OnCollisionStay2D(Collision2D other)
     {
-        if (other.CompareTag(playerTagStr))
+        if (other.collider.CompareTag(playerTagStr))
         {
             GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePosition; 
         }

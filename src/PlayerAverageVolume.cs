@@ -8,7 +8,7 @@ using UnityEngine.Serialization;
 /// </summary>
 public class PlayerAverageVolume : MonoBehaviour
 {
-    private PlayerAverageVolume selfInstance;
+    private static PlayerAverageVolume selfInstance;
 
     [NonSerialized]
     public float FinalAverageVolume;

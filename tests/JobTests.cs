@@ -30,6 +30,7 @@ public class JobTests : Play
         Opening();
         Take(0.5f, "哈呀");
         Assert.NotNull(Find("HaResult"));
+        Take(0.5f, "哈呀");
         Take(0.5f, "你好");
         Assert.Null(Find("HaloResult"));
         Assert.Equal(1, Get<MainMenuUI>("MainMenuUI").RecTime);
@@ -57,6 +58,8 @@ public class JobTests : Play
         Run("load Level01_Time");
         Assert.Same(volume, Model.PlayerAverageVolumeReference);
         Assert.Equal((small, strong), (volume.SmallAttack, volume.StrongAttack));
+        Run("load MainMenu", "wait 0.02");
+        Assert.Single(Engine.Roots, go => go.name == "PlayerAverageVolume");
     }
 
     [Fact]
@@ -236,6 +239,7 @@ public class JobTests : Play
         Assert.Equal(false, Parameter(enemy, "Walking"));
         Run("wait 0.5");
         Assert.True(enemy.transform.position.y < y);
+        WaitUntil(() => Count("[sound] 火球") == 2, 2);
         Run("mouse 960 1040", "press Mouse0", "wait 0.5");
         Assert.True(enemy.IsInStiffMode);
         Assert.Equal(0.9f, enemy.SelfHealthPower, 3);
@@ -307,13 +311,18 @@ public class JobTests : Play
         Run("load EndScene", "send EndGameManager Animation_OnPartIFinished");
         Assert.NotNull(Find("ChantText"));
         Assert.Equal("Black", Get<Image>("Picture").sprite.name);
-        Take(0.5f, "哈利路亚");
+        Run($"say {Wav(0.5f)} 哈利路亚", "down Space", "wait 1", "up Space", "wait 0.3");
+        Assert.Null(Parameter(Find("EndGameManager"), "Part2_1"));
+        Run("wait 0.3");
         var bgm = Get<AudioSource>("BGM");
         Assert.Equal("trigger", Parameter(Find("EndGameManager"), "Part2_1"));
         Assert.Equal(0.65f, bgm.volume);
         Run("send EndGameManager Animation_OnPart2_1Finished");
         Take(0.2f, "哈利路亚");
         Assert.Null(Parameter(Find("EndGameManager"), "Part2_2"));
+        Run("down Space", "wait 0.1");
+        Microphone.End(null); // the clip has stopped before the key is released
+        Run("up Space", "wait 0.6");
         Take(0.9f, "哈利路亚");
         Assert.Equal(0.35f, bgm.volume);
         Run("send EndGameManager Animation_OnPart2_2Finished");
@@ -355,8 +364,10 @@ public class JobTests : Play
         AudioManager.GetSpellAudio();
         Resources.Register("Audio/BGM/Theme", AudioClip.Create("Theme", 1, 1, 16000, false));
         audio.SetBGM("Theme", 0.5f);
-        Run("send AudioManager PlayFootStep_Road");
+        Run("send AudioManager PlayFootStep_Road", "send AudioManager PlayFootStep_Type");
         Assert.Equal(1, Count("[sound] FootStep/Step_Road_Type_"));
+        Assert.Equal(1, Count("[sound] FootStep/Step_Type_"));
+        Assert.Equal(1, Count("[sound] Theme"));
         var clips = new List<string>();
         foreach (var source in audio.GetComponentsInChildren<AudioSource>()) clips.Add(source.clip?.name + "@" + source.volume);
         Assert.Contains("Heal@1", clips);

@@ -83,13 +83,12 @@ namespace DefaultNamespace
         }
         
         /// <summary>
-        /// Returns true only when health falls below zero; landing on exactly zero still counts as
-        /// alive.
+        /// Returns true when health falls to zero or below.
         /// </summary>
         public bool TakeDamage(float damage)
         {
             PlayerCurrentHealthPower -= damage;
-            if (PlayerCurrentHealthPower < 0)
+            if (PlayerCurrentHealthPower <= 0)
             {
                 return true;
             }
