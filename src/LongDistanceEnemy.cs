@@ -85,7 +85,7 @@ public class LongDistanceEnemy : EnemyBase
         {
             GameManager.TimedTaskManagerInstance.RemoveSecondBasedTimeTask(_previousTaskID);
             _previousTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
-                (taskID) =>
+                (level) =>
                 {
                     //Action.
                     this.RestoreFromStiffMode();
@@ -97,7 +97,7 @@ public class LongDistanceEnemy : EnemyBase
         else
         {
             _previousTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
-                (taskID) =>
+                (level) =>
                 {
                     //Action.
                     this.RestoreFromStiffMode();
@@ -177,7 +177,7 @@ public class LongDistanceEnemy : EnemyBase
                     break;
                 }
                 _hangupCheckTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
-                    (ar0) =>
+                    (level) =>
                     {
                         _hangupCheckTaskID = -1;
                         // Unity's overloaded null check: the object may already be destroyed by
@@ -186,7 +186,7 @@ public class LongDistanceEnemy : EnemyBase
                         {
                             return;
                         }
-                        CheckHangUpEnd(ar0);
+                        CheckHangUpEnd(level);
                     }
                     , 0.6333333f
                 );
@@ -198,7 +198,7 @@ public class LongDistanceEnemy : EnemyBase
     }
     private int _hangupCheckTaskID = -1;
 
-    private void CheckHangUpEnd(int ar0)
+    private void CheckHangUpEnd(int level)
     {
         //检查属于自身的，
         float distance = Vector2.Distance(transform.position, _playerCharacterBehaviourReference.transform.position);

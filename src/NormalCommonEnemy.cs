@@ -83,7 +83,7 @@ public class NormalCommonEnemy : EnemyBase
         {
             GameManager.TimedTaskManagerInstance.RemoveSecondBasedTimeTask(_previousTaskID);
             _previousTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
-                (taskID) =>
+                (level) =>
                 {
                     //Action.
                     this.RestoreFromStiffMode();
@@ -95,7 +95,7 @@ public class NormalCommonEnemy : EnemyBase
         else
         {
             _previousTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(
-                (taskID) =>
+                (level) =>
                 {
                     //Action.
                     this.RestoreFromStiffMode();
@@ -151,7 +151,7 @@ public class NormalCommonEnemy : EnemyBase
                 AttackPlayer();
                 _selfState = NormalEnemyState.Waiting;
                 // This ID is not kept, so OnDisable cannot cancel it.
-                GameManager.TimedTaskManagerInstance.AddTimeTask((taskID) =>
+                GameManager.TimedTaskManagerInstance.AddTimeTask((level) =>
                 {
                     _selfState = NormalEnemyState.Chasing;
                 }, _commonEnemyConfigReference.CommonAttackCD);
@@ -245,12 +245,12 @@ public class NormalCommonEnemy : EnemyBase
     {
         // The hit trigger is on from 0.25 s to 0.45 s after the swing starts. Both tasks are
         // tracked so OnDisable can cancel them.
-        _attackID1 = GameManager.TimedTaskManagerInstance.AddTimeTask((taskID) =>
+        _attackID1 = GameManager.TimedTaskManagerInstance.AddTimeTask((level) =>
         {
             _attackID1 = -1;
             _attackHomingTriggerReference.gameObject.SetActive(true);
         }, 0.25f);
-        _attackID2 = GameManager.TimedTaskManagerInstance.AddTimeTask((taskID) =>
+        _attackID2 = GameManager.TimedTaskManagerInstance.AddTimeTask((level) =>
         {
             _attackID2 = -1;
             _attackHomingTriggerReference.gameObject.SetActive(false);
@@ -292,7 +292,7 @@ public class NormalCommonEnemy : EnemyBase
                 {
                     isToRest = false;
                     GameManager.TimedTaskManagerInstance.AddTimeTask(
-                    (taskID) =>
+                    (level) =>
                     {
                         isToRest = true;
                         isMoveToRight = !isMoveToRight;
@@ -315,7 +315,7 @@ public class NormalCommonEnemy : EnemyBase
                 if (isToRest)
                 {
                     isToRest = false;
-                    GameManager.TimedTaskManagerInstance.AddTimeTask((taskID) =>
+                    GameManager.TimedTaskManagerInstance.AddTimeTask((level) =>
                     {
                         isToRest = true;
                         isMoveToRight = !isMoveToRight;

@@ -235,7 +235,7 @@ public class PlayerCharacterBehaviour : MonoBehaviour
 		    if (!_playerBehaviourModelInstance.TakeDamage(damageCount))
 		    {
 			    _playerBehaviourModelInstance.PlayerCanBeDamage = false;
-			    GameManager.TimedTaskManagerInstance.AddTimeTask((args0) =>
+			    GameManager.TimedTaskManagerInstance.AddTimeTask((level) =>
 			    {
 				    RestorePlayerCanBeDamage();
 			    }, 2.5f, TaskExecutor.RunningType.OnceInSpecifiedTime);
@@ -315,7 +315,7 @@ public class PlayerCharacterBehaviour : MonoBehaviour
 	    _crucifixGOReference.SetActive(true);
 	    // Each call queues its own hide task, so overlapping casts can hide the crucifix earlier
 	    // than 1.2 seconds after the latest cast.
-	    GameManager.TimedTaskManagerInstance.AddTimeTask((args0)=>
+	    GameManager.TimedTaskManagerInstance.AddTimeTask((level)=>
 	    {
 		    _crucifixGOReference.SetActive(false);
 	    }, 1.2f, TaskExecutor.RunningType.OnceInSpecifiedTime);
