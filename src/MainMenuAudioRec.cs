@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Wit.BaiduAip.Speech;
-using Object = System.Object;
 
 /// <summary>
 /// Records microphone input in the main menu, measures its average loudness, sends it as PCM16 to
@@ -67,9 +66,9 @@ public class MainMenuAudioRec : MonoBehaviour
         // The position is read before Microphone.End, because the volume calculation depends on
         // it.
         _recordAudioClipLength = Microphone.GetPosition(_microphoneDevice);
-        float i = GetAverageRecordVolumeInfo();
+        float averageVolume = GetAverageRecordVolumeInfo();
         Microphone.End(_microphoneDevice);
-        Debug.Log("此次平均音量为" + i);
+        Debug.Log("此次平均音量为" + averageVolume);
         byte[] encoded =
             Asr.ConvertAudioClipToPCM16(_audioInputClipRecord);
         StartCoroutine(_asr.Recognize(encoded,
@@ -78,7 +77,7 @@ public class MainMenuAudioRec : MonoBehaviour
                 RecognitionTaskFree = true;
                 Action_OnAudioRecognitionComplete(response.result);
             }));
-        return i;
+        return averageVolume;
     }
 
     public void Action_OnAudioRecognitionComplete(string[] recognitionResult)
@@ -155,25 +154,25 @@ public class MainMenuAudioRec : MonoBehaviour
     public float GetAverageRecordVolumeInfo()
     {
         float recordVolumeInfo = 0;
-        float[] audioFrequency = new float[_recordAudioClipLength];
+        float[] waveData = new float[_recordAudioClipLength];
         // The start offset is the current position minus the length. A negative offset or an
         // empty take means nothing was captured, and the method returns 0.
-        int i = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength;
-        if (i < 0 || _recordAudioClipLength == 0)
+        int startPosition = Microphone.GetPosition(_microphoneDevice) - _recordAudioClipLength;
+        if (startPosition < 0 || _recordAudioClipLength == 0)
         {
             Debug.Log("没录上");
             return 0;
         }
 
-        _audioInputClipRecord.GetData(audioFrequency, i);
+        _audioInputClipRecord.GetData(waveData, startPosition);
         for (int j = 0; j < _recordAudioClipLength; j++)
         {
-            if (audioFrequency[j] >= 0)
+            if (waveData[j] >= 0)
             {
-                recordVolumeInfo += audioFrequency[j];
+                recordVolumeInfo += waveData[j];
             }
         }
 
-        return (recordVolumeInfo / (float)_recordAudioClipLength) * 99f;
+        return (recordVolumeInfo / _recordAudioClipLength) * 99f;
     }
 }
