@@ -77,11 +77,11 @@ public class AudioRecognition : MonoBehaviour
             // and the volume calculation depends on it.
             _recordAudioClipLength = Microphone.GetPosition(_microphoneDevice);
 
-            float averagevolume = GetAverageRecordVolumeInfo();
+            float averageVolume = GetAverageRecordVolumeInfo();
             Microphone.End(_microphoneDevice);
-            Debug.Log("此次平均音量为" + averagevolume);
-            byte[] test = Asr.ConvertAudioClipToPCM16(_audioInputClipRecord);
-            StartCoroutine(_asr.Recognize(test,
+            Debug.Log("此次平均音量为" + averageVolume);
+            byte[] pcm16Vocal = Asr.ConvertAudioClipToPCM16(_audioInputClipRecord);
+            StartCoroutine(_asr.Recognize(pcm16Vocal,
                 response =>
                 {
                     // The task is freed only when the response arrives; if the request never calls
@@ -90,7 +90,7 @@ public class AudioRecognition : MonoBehaviour
                     Action_OnAudioRecognitionComplete(response.result);
                 }));
 
-            return averagevolume;
+            return averageVolume;
         }
         else
         {
