@@ -18,7 +18,6 @@ public class Level2Helper : MonoBehaviour
                     OverlayUIPanelEnum.InGameDialoguePanel].GetComponent<InGameDialoguePanelCtrl>();
         }
 
-        InGameDialoguePanelCtrl dialoguePanelCtrlReference = _inGameDialoguePanelCtrlReference;
         List<DialogueInfoInGame> dialogueInfoInGames = new();
         dialogueInfoInGames.Add(new DialogueInfoInGame
         {
@@ -26,7 +25,7 @@ public class Level2Helper : MonoBehaviour
         });
         dialogueInfoInGames.Add(new DialogueInfoInGame { Name = "修女", Content = "务必多加小心。" });
         // The delegate runs after the last line is dismissed, not when the dialogue starts.
-        dialoguePanelCtrlReference.ShowDialogue(dialogueInfoInGames, delegate
+        _inGameDialoguePanelCtrlReference.ShowDialogue(dialogueInfoInGames, delegate
         {
             GameManager.Instance.GameRunStateEnum = GameRunState.NormalRunning;
         });

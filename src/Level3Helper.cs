@@ -24,13 +24,12 @@ public class Level3Helper : MonoBehaviour
         // screen.
         GameManager.Instance.PlayerCharacterBehaviourReference.GetPlayerModel()
             .PlayerGainSpellAbility(PlayerSpellType.AoeAttack);
-        InGameDialoguePanelCtrl dialoguePanelCtrlReference = _inGameDialoguePanelCtrlReference;
         List<DialogueInfoInGame> dialogueInfoInGames = new();
         dialogueInfoInGames.Add(new DialogueInfoInGame { Name = "修女", Content = "我十分担忧你的安危，孩子。" });
         dialogueInfoInGames.Add(new DialogueInfoInGame { Name = "修女", Content = "当你深陷困境时，试图喊出“halliya”吧。" });
         dialogueInfoInGames.Add(new DialogueInfoInGame { Name = "修女", Content = "它会为你带来帮助" });
         // The run state returns to NormalRunning only when the dialogue finishes.
-        dialoguePanelCtrlReference.ShowDialogue(dialogueInfoInGames, delegate
+        _inGameDialoguePanelCtrlReference.ShowDialogue(dialogueInfoInGames, delegate
         {
             GameManager.Instance.GameRunStateEnum = GameRunState.NormalRunning;
         });

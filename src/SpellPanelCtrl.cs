@@ -74,7 +74,6 @@ public class SpellPanelCtrl : UIPanel
     private void RefreshSpellUI()
     {
         Debug.Log("刷新咒语UI");
-        int TotalSpellCount = _spellSlots.childCount;
         List<PlayerSpellType> targetSpellList = _PlayerBehaviourModel.PlayerCollectedSpellList;
         for (int i = 0; i < 5; i++)
         {

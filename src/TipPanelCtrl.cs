@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class TipPanelCtrl : UIPanel
@@ -33,8 +32,8 @@ public class TipPanelCtrl : UIPanel
             GameManager.TimedTaskManagerInstance.RemoveSecondBasedTimeTask(_clearTaskID);
         }
 
-        UnityAction<int> clearTaskAction = delegate { ClearText(); };
-        _clearTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(clearTaskAction, time, 1);
+        _clearTaskID = GameManager.TimedTaskManagerInstance.AddTimeTask(delegate { ClearText(); }, time,
+            TaskExecutor.RunningType.OnceInSpecifiedTime);
     }
 
     private void ClearText()
