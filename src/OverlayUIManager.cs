@@ -75,9 +75,9 @@ public class OverlayUIManager : MonoBehaviour
         // Scaled time, so panel timing slows while listening and stops under a zero time scale.
         _currentTime += Time.deltaTime;
 
-        foreach (var VARIABLE  in AllUIPanelReferenceDictionary)
+        foreach (var uiPanelPair in AllUIPanelReferenceDictionary)
         {
-            VARIABLE.Value.UpdateTick(_currentTime);
+            uiPanelPair.Value.UpdateTick(_currentTime);
         }
     }
 }

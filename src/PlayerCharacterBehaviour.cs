@@ -111,11 +111,11 @@ public class PlayerCharacterBehaviour : MonoBehaviour
     private void Update()
     {
         //更新 鼠标瞄准的位置 以及朝向
-        var p2S = _cameraReference.WorldToScreenPoint(transform.position);
+        var playerScreenPoint = _cameraReference.WorldToScreenPoint(transform.position);
         _playerBehaviourModelInstance.PlayerAimPosition = Input.mousePosition;
         // Aim is measured in screen space, from the player's screen position towards the mouse,
         // and then normalised.
-        PlayerAimDirection = (_playerBehaviourModelInstance.PlayerAimPosition - (Vector2) p2S).normalized;
+        PlayerAimDirection = (_playerBehaviourModelInstance.PlayerAimPosition - (Vector2) playerScreenPoint).normalized;
 
         DebugInput();
         

@@ -81,9 +81,9 @@ public class UIPanel : MonoBehaviour
     /// Static, so all panels share one player model. It is null until GameManager's Start, so
     /// panels must not read it earlier.
     /// </summary>
-    public static void InitialByUIManager(PlayerBehaviourModel playerBehaviourBehaviourModel)
+    public static void InitialByUIManager(PlayerBehaviourModel playerBehaviourModel)
     {
-        _PlayerBehaviourModel = playerBehaviourBehaviourModel;
+        _PlayerBehaviourModel = playerBehaviourModel;
     }
 
 
