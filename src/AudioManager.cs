@@ -20,7 +20,7 @@ public class AudioManager : MonoBehaviour
         commonEnemySource = gameObject.AddComponent<AudioSource>();
         longDistanceEnemySource = gameObject.AddComponent<AudioSource>();
         healSource = gameObject.AddComponent<AudioSource>();
-        getSpedllSource = gameObject.AddComponent<AudioSource>();
+        getSpellSource = gameObject.AddComponent<AudioSource>();
         _BGMAS = gameObject.AddComponent<AudioSource>();
         StepSEAS_Road = gameObject.AddComponent<AudioSource>();
         StepSEAS_Type = gameObject.AddComponent<AudioSource>();
@@ -32,7 +32,7 @@ public class AudioManager : MonoBehaviour
         // Clips come from Resources so that prefabs spawned at any time can play sounds without
         // inspector references; a wrong path leaves the clip null and the source plays nothing.
         TrueShootClip = Resources.Load<AudioClip>("Audio/SE/TrueShoot");
-        CommonEnemylAttackClip = Resources.Load<AudioClip>("Audio/SE/enemyAttack");
+        CommonEnemyAttackClip = Resources.Load<AudioClip>("Audio/SE/enemyAttack");
         LongDistanceEnemyAttackClip = Resources.Load<AudioClip>("Audio/SE/火球");
         HealClip = Resources.Load<AudioClip>("Audio/SE/Heal");
         _GetSpellClip = Resources.Load<AudioClip>("Audio/SE/GetSpell");
@@ -58,7 +58,7 @@ public class AudioManager : MonoBehaviour
     private AudioClip TrueShootClip;
 
     //普通敌人攻击的语音
-    private AudioClip CommonEnemylAttackClip;
+    private AudioClip CommonEnemyAttackClip;
 
     //远程敌人攻击的语音
     private AudioClip LongDistanceEnemyAttackClip;
@@ -99,7 +99,7 @@ public class AudioManager : MonoBehaviour
     private AudioSource healSource;
 
     //获得东西
-    private AudioSource getSpedllSource;
+    private AudioSource getSpellSource;
 
     //背景音乐
     private AudioSource _BGMAS;
@@ -135,7 +135,7 @@ public class AudioManager : MonoBehaviour
     //普通敌人攻击音频播放
     public static void CommonEnemyAttackAudio()
     {
-        _audioManager.commonEnemySource.clip = _audioManager.CommonEnemylAttackClip;
+        _audioManager.commonEnemySource.clip = _audioManager.CommonEnemyAttackClip;
         _audioManager.commonEnemySource.Play();
     }
 
@@ -156,8 +156,8 @@ public class AudioManager : MonoBehaviour
     //获得道具音效
     public static void GetSpellAudio()
     {
-        _audioManager.getSpedllSource.clip = _audioManager._GetSpellClip;
-        _audioManager.getSpedllSource.Play();
+        _audioManager.getSpellSource.clip = _audioManager._GetSpellClip;
+        _audioManager.getSpellSource.Play();
     }
 
     //AOE方法

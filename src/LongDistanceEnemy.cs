@@ -30,7 +30,7 @@ public class LongDistanceEnemy : EnemyBase
 
     private bool _selfWalking;
     private bool _selfAttacking;
-    private float _timeInvervalAfterLastFire;
+    private float _timeIntervalAfterLastFire;
     
     void Start()
     {
@@ -137,7 +137,7 @@ public class LongDistanceEnemy : EnemyBase
                 if (distance < _longDistanceEnemyConfigReference.LongDistanceEnemyChaseRange)
                 {
                     _selfState = LongDistanceEnemyState.Chasing;
-                    _timeInvervalAfterLastFire = 0f;
+                    _timeIntervalAfterLastFire = 0f;
                 }
 
                 break;
@@ -146,10 +146,10 @@ public class LongDistanceEnemy : EnemyBase
                 _selfAttacking = false;
                 
                 ChasePlayer();
-                _timeInvervalAfterLastFire += Time.deltaTime;
+                _timeIntervalAfterLastFire += Time.deltaTime;
                 // The cooldown accumulates only while chasing. Entering Chasing from Idle resets
                 // it to 0.
-                if (_timeInvervalAfterLastFire > _longDistanceEnemyConfigReference.LongDistanceAttackCD)
+                if (_timeIntervalAfterLastFire > _longDistanceEnemyConfigReference.LongDistanceAttackCD)
                 {
                     _selfState = LongDistanceEnemyState.Attacking;
                 }
@@ -169,7 +169,7 @@ public class LongDistanceEnemy : EnemyBase
 
                 break;
             case LongDistanceEnemyState.HangUp:
-                _timeInvervalAfterLastFire += Time.deltaTime;
+                _timeIntervalAfterLastFire += Time.deltaTime;
                 // One check is queued on the first HangUp frame; it ends HangUp roughly 0.633 s
                 // after firing.
                 if (_hangupCheckTaskID != -1)
@@ -203,7 +203,7 @@ public class LongDistanceEnemy : EnemyBase
         //检查属于自身的，
         float distance = Vector2.Distance(transform.position, _playerCharacterBehaviourReference.transform.position);
         // Resets the cooldown so the next shot needs a full LongDistanceAttackCD of chasing.
-        _timeInvervalAfterLastFire = 0;
+        _timeIntervalAfterLastFire = 0;
         if (distance < _longDistanceEnemyConfigReference.LongDistanceEnemyChaseRange)
         {
             _selfState = LongDistanceEnemyState.Chasing;

@@ -13,7 +13,7 @@ namespace DefaultNamespace
         
         private GameObject _crucifixGOReference;
         
-        private PlayerRangeHealHelper _heaingPlayerRangeHelperReference;
+        private PlayerRangeHealHelper _healingPlayerRangeHelperReference;
 
         private PlayerAOEAttackHelper _playerAoeAttackHelperReference;
         
@@ -43,10 +43,10 @@ namespace DefaultNamespace
             _playerNormalTrueShootGameObjectPrefab = Resources.Load<GameObject>("Prefabs/PlayerTrueShootProjectile");
             _playerStrongTrueShootGameObjectPrefab = Resources.Load<GameObject>("Prefabs/PlayerStrongTrueShootProjectile");
             _crucifixGOReference = playerCharacterBehaviour.transform.Find("Crucifix").gameObject;
-            _heaingPlayerRangeHelperReference = playerCharacterBehaviour.GetComponentInChildren<PlayerRangeHealHelper>(true);
+            _healingPlayerRangeHelperReference = playerCharacterBehaviour.GetComponentInChildren<PlayerRangeHealHelper>(true);
 
             // The heal area starts hidden and is shown by ActiveThis when the heal spell is cast.
-            _heaingPlayerRangeHelperReference.gameObject.SetActive(false);
+            _healingPlayerRangeHelperReference.gameObject.SetActive(false);
 
             _playerAoeAttackHelperReference = playerCharacterBehaviour.GetComponentInChildren<PlayerAOEAttackHelper>(true);
         }
@@ -183,7 +183,7 @@ namespace DefaultNamespace
 	        {
 		        RestorePlayerUseSpellCD();
 	        },_playerBehaviourModelReference.Spell_PlayerUseSpellCD,TaskExecutor.RunningType.OnceInSpecifiedTime);
-	        _heaingPlayerRangeHelperReference.ActiveThis();
+	        _healingPlayerRangeHelperReference.ActiveThis();
 	        
         }
 
