@@ -12,7 +12,7 @@ public class JobTests : Play
         Strong = PlayerSpellType.StrongTrueShoot, Heal = PlayerSpellType.RangeHeal;
 
     [Fact]
-    public void Job01_TitleAndOpeningDialogue()
+    public void TitleAndOpeningDialogue()
     {
         Run("send MainMenuUI Button_TitleStartGame", "send MainMenuUI AE_BeginAnimationClip1End");
         Assert.Null(Find("Title"));
@@ -25,7 +25,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job02_VoiceTutorial()
+    public void VoiceTutorial()
     {
         Opening();
         Take(0.5f, "哈呀");
@@ -44,7 +44,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job03_CalibrationIsAveragedAndKeptIntoTheLevels()
+    public void CalibrationIsAveragedAndKeptIntoTheLevels()
     {
         Calibrate();
         Run("wait 0.1");
@@ -63,7 +63,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job04_ClosingDialogueStartsTheFirstLevelAndQuitEnds()
+    public void ClosingDialogueStartsTheFirstLevelAndQuitEnds()
     {
         Calibrate();
         Run("send MainMenuUI Button_ClickDialogue");
@@ -77,7 +77,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job05_MovingAndFacing()
+    public void MovingAndFacing()
     {
         Run("load Level01_Time", "axis Horizontal 1", "wait 1");
         Assert.Equal(3f, Player.transform.position.x, 1);
@@ -95,7 +95,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job06_NormalShotHitsAndStiffensTheEnemy()
+    public void NormalShotHitsAndStiffensTheEnemy()
     {
         Run("load Level01_Time", "mouse 1560 540", "press Mouse0", "press Mouse0", "wait 0.9");
         Assert.Equal(1, Count("[sound] NormalShoot"));
@@ -110,7 +110,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job07_ChantEarnsTheSpellItsVolumeAndWordGive()
+    public void ChantEarnsTheSpellItsVolumeAndWordGive()
     {
         Calibrate();
         Run("load Level01_Time", $"say {Wav(0.9f)} 哈呀", "down Space", "wait 0.1");
@@ -125,7 +125,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job08_SpellQueueRotatesAndCastsTheThreeTrueShotTiers()
+    public void SpellQueueRotatesAndCastsTheThreeTrueShotTiers()
     {
         Calibrate();
         Run("load Level01_Time");
@@ -147,7 +147,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job09_HudShowsHealthSpellsAndTipsThatClear()
+    public void HudShowsHealthSpellsAndTipsThatClear()
     {
         Run("load Level01_Time");
         Player.Player_TakeDamage(1);
@@ -165,7 +165,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job10_InGameDialoguePausesAndStepsLineByLine()
+    public void InGameDialoguePausesAndStepsLineByLine()
     {
         Run("load Level02", "axis Horizontal 1", "wait 0.5");
         Assert.Equal(GameRunState.Pause, GameManager.Instance.GameRunStateEnum);
@@ -179,7 +179,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job11_TakingDamageInvulnerabilityAndLosing()
+    public void TakingDamageInvulnerabilityAndLosing()
     {
         Run("load Level01_Time", "axis Horizontal 1", "wait 1.2", "axis Horizontal 0");
         WaitUntil(() => Model.PlayerCurrentHealthPower < 3, 5);
@@ -198,7 +198,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job12_MeleeEnemyPatrolsChasesGivesUpAttacksAndDies()
+    public void MeleeEnemyPatrolsChasesGivesUpAttacksAndDies()
     {
         Run("load Level01_Time");
         var enemy = Find("MeleeEnemy").transform;
@@ -225,7 +225,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job13_RangedEnemyChasesFiresHangsUpStiffensAndDies()
+    public void RangedEnemyChasesFiresHangsUpStiffensAndDies()
     {
         Run("load Level01_Time", "axis Vertical 1", "wait 1.2", "axis Vertical 0");
         var enemy = Get<LongDistanceEnemy>("RangedEnemy");
@@ -249,7 +249,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job14_PatientsAreHealedOnce()
+    public void PatientsAreHealedOnce()
     {
         Run("load Level01_Time");
         Player.Player_TakeDamage(1);
@@ -267,7 +267,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job15_ChurchesOpenTheNextLevelOnlyWhenAllPatientsAreHealed()
+    public void ChurchesOpenTheNextLevelOnlyWhenAllPatientsAreHealed()
     {
         Run("load Level01_Time", "axis Horizontal -1", "wait 3");
         Assert.Equal("你需要救治你所见的所有苦难者", Text("_W_TipText"));
@@ -284,7 +284,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job16_Level03GrantsTheAreaAttackTeachesItAndSetsTheDirection()
+    public void Level03GrantsTheAreaAttackTeachesItAndSetsTheDirection()
     {
         Run("load Level03");
         Assert.True(Model.PlayerCanGet_AoeAttackSpell);
@@ -306,7 +306,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job17_EndingTakesThreeEverLouderChantsThenReturnsToTheMenu()
+    public void EndingTakesThreeEverLouderChantsThenReturnsToTheMenu()
     {
         Run("load EndScene", "send EndGameManager Animation_OnPartIFinished");
         Assert.NotNull(Find("ChantText"));
@@ -339,7 +339,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job18_GameTimeFollowsTheRunState()
+    public void GameTimeFollowsTheRunState()
     {
         Run("load Level01_Time");
         var fired = new List<int>();
@@ -356,7 +356,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void Job19_EachSoundCategoryHasItsOwnSource()
+    public void EachSoundCategoryHasItsOwnSource()
     {
         Run("load Level01_Time");
         var audio = Get<AudioManager>("AudioManager");
